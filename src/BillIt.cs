@@ -780,6 +780,7 @@ namespace BraneLia.BillIt
 		{
 			Payment eCheckPayment = this.CreatePayment();
 			eCheckPayment.RequestType = requestType;
+			eCheckPayment.PaymentMethod = PaymentMethod.eCheck;
 			eCheckPayment.Amount = amount;
 			eCheckPayment.BankRoutingNumber = bankRoutingNumber;
 			eCheckPayment.BankAccountNumber = bankAccountNumber;

@@ -296,4 +296,15 @@ namespace BraneLia.BillIt
 		}
 		#endregion
 	}
+
+	/// <summary>
+	///		The ExtendedAmounts that a Payment holds for its tax, freight and duty.
+	/// </summary>
+	[ComVisible(false)]
+	public class ExtendedAmountsArray : ExtendedAmounts
+	{
+		internal ExtendedAmountsArray(Payment parent, ExtendedAmountType amountType)
+			: base(parent, amountType)
+		{}
+	}
 }

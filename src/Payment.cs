@@ -288,7 +288,7 @@ namespace BraneLia.BillIt
         {
             get
             {
-                return (PaymentRequestType) helper.GetValue(RequestValueId.RequestType, PaymentRequestType.Authorize);
+                return (PaymentRequestType) helper.GetValue(RequestValueId.RequestType, PaymentRequestType.AuthorizeAndCapture);
             }
             set
             {
@@ -771,7 +771,7 @@ namespace BraneLia.BillIt
         {
             get
             {
-                return (MarketType) helper.GetValue(RequestValueId.MarketType, false);
+                return (MarketType) helper.GetValue(RequestValueId.MarketType, MarketType.Retail);
             }
             set
             {
@@ -784,7 +784,7 @@ namespace BraneLia.BillIt
         {
             get
             {
-                return (DeviceType) helper.GetValue(RequestValueId.DeviceType, false);
+                return (DeviceType) helper.GetValue(RequestValueId.DeviceType, DeviceType.Unknown);
             }
             set
             {
@@ -829,8 +829,8 @@ namespace BraneLia.BillIt
             }
             set
             {
-                // Track 2 uses ';' as its start sentinel and the end character shown here.
-                helper.SetValue(RequestValueId.Track2, RemoveTrackDataSentinals(value, ';', '\u000F'));
+                // Track 2 uses ';' as its start sentinel and '?' as its end sentinel.
+                helper.SetValue(RequestValueId.Track2, RemoveTrackDataSentinals(value, ';', '?'));
             }
         }
 
@@ -974,10 +974,10 @@ namespace BraneLia.BillIt
 
                 SetState(false);
 
-                // This overload takes only the request type, unlike the two-argument call in the
-                // constructor. No card-present flag is set on it and Initialize is not called on
-                // it.
-                request         = service.CreateRequest(ServiceRequestType.Payment);
+                // As in the constructor, the card-present flag is set before Initialize.
+                request         = service.CreateRequest(ServiceRequestType.Payment, false);
+                request.SetMetaValue(MetaValueId.IsCardPresentPayment, isCPPayment);
+                request.Initialize();
             }
             catch (BillItInternalException)
             {;}
@@ -1659,9 +1659,6 @@ namespace BraneLia.BillIt
         internal void       CopyTo(Payment target)
         {
             target.helper.Clear();
-            // The URL goes through the target's GatewayUrl setter, so the license check applies to
-            // the target and can throw before anything else is copied.
-            target.GatewayUrl   =   gatewayUrl;
             // UserData is an object reference, so the source and the target share the same
             // instance.
             target.UserData     =   userData;
@@ -1669,6 +1666,10 @@ namespace BraneLia.BillIt
             // The target helper was cleared first, so values the source lacks do not survive on
             // the target.
             helper.CopyTo(target.helper);
+
+            // The URL goes through the target's GatewayUrl setter, so the license check applies to
+            // the target; it runs once the target holds the copied values, its TestMode with them.
+            target.GatewayUrl   =   gatewayUrl;
 
             customerBillTo.CopyValuesTo(target.CustomerBillTo);
             customerShipTo.CopyValuesTo(target.CustomerShipTo);
@@ -1718,7 +1719,9 @@ namespace BraneLia.BillIt
             response        =   null;
 
             // The gateway is read from the property at submit time, so a URL set after
-            // construction is honoured. It may still be null here.
+            // construction is honoured. It may still be null here. The request is cleared first, as
+            // a read of RequestText may have filled it already.
+            request.Clear();
             request.GatewayUri = this.GatewayUrl;
             SetRequestValues(request);
 

@@ -1234,7 +1234,9 @@ namespace BraneLia.BillIt
 			response = null;
 
 			// The gateway is applied at submit time, so a GatewayUrl change made after
-			// construction still takes effect.
+			// construction still takes effect. The request is cleared first, as a read of
+			// RequestText may have filled it already.
+			request.Clear();
 			request.GatewayUri = this.GatewayUrl;
 
 			this.SetRequestValues(request);

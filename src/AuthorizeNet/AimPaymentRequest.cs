@@ -608,17 +608,17 @@ namespace BraneLia.BillIt.AuthorizeNet
       EnumTextMaps textMaps = new EnumTextMaps();
 
       EnumTextValues requestRequestType = new EnumTextValues();
-      requestRequestType.Add((int)RequestType.AuthCapture, "AUTH_CAPTURE");
-      requestRequestType.Add((int)RequestType.AuthOnly, "AUTH_ONLY");
-      requestRequestType.Add((int)RequestType.CaptureOnly, "CAPTURE_ONLY");
-      requestRequestType.Add((int)RequestType.Credit, "CREDIT");
-      requestRequestType.Add((int)RequestType.PriorAuthCapture, "PRIOR_AUTH_CAPTURE");
-      requestRequestType.Add((int)RequestType.Void, "VOID");
+      requestRequestType.Add((int)PaymentRequestType.AuthorizeAndCapture, "AUTH_CAPTURE");
+      requestRequestType.Add((int)PaymentRequestType.AuthorizeOnly, "AUTH_ONLY");
+      requestRequestType.Add((int)PaymentRequestType.CaptureOnly, "CAPTURE_ONLY");
+      requestRequestType.Add((int)PaymentRequestType.ReturnCredit, "CREDIT");
+      requestRequestType.Add((int)PaymentRequestType.PriorAuthorizedCapture, "PRIOR_AUTH_CAPTURE");
+      requestRequestType.Add((int)PaymentRequestType.Void, "VOID");
       textMaps.Add(RequestValueId.RequestType, requestRequestType);
 
       EnumTextValues paymentMethod = new EnumTextValues();
       paymentMethod.Add((int)PaymentMethod.CreditCard, "CC");
-      paymentMethod.Add((int)PaymentMethod.ECheck, "ECHECK");
+      paymentMethod.Add((int)PaymentMethod.eCheck, "ECHECK");
       textMaps.Add(RequestValueId.PaymentMethod, paymentMethod);
 
       EnumTextValues bankAccountType = new EnumTextValues();
@@ -636,6 +636,12 @@ namespace BraneLia.BillIt.AuthorizeNet
       eCheckType.Add((int)ECheckType.BOC, "BOC");						// Back Office Conversion
       textMaps.Add(RequestValueId.ECheckType, eCheckType);
 
+      // UseGatewayDefault has no text, so the field is left out and the gateway's setting holds.
+      EnumTextValues customerNotify = new EnumTextValues();
+      customerNotify.Add((int)CustomerNotifyOption.SendEmail, "TRUE");
+      customerNotify.Add((int)CustomerNotifyOption.DoNotSendEmail, "FALSE");
+      textMaps.Add(RequestValueId.CustomerNotify, customerNotify);
+
       EnumTextValues customerType = new EnumTextValues();
       customerType.Add((int)CustomerType.Business, "B");
       customerType.Add((int)CustomerType.Individual, "I");
@@ -646,21 +652,21 @@ namespace BraneLia.BillIt.AuthorizeNet
       // wire.
       EnumTextValues deviceType = new EnumTextValues();
       deviceType.Add((int)DeviceType.Unknown, "1");
-      deviceType.Add((int)DeviceType.UnatendedTerminal, "2");
-      deviceType.Add((int)DeviceType.SelfService, "3");
-      deviceType.Add((int)DeviceType.AutomatedTellerMachine, "4");
-      deviceType.Add((int)DeviceType.AutomatedFuelDispenser, "5");
-      deviceType.Add((int)DeviceType.AttendedTerminal, "6");
-      deviceType.Add((int)DeviceType.ElectronicCashRegister, "7");
-      deviceType.Add((int)DeviceType.PersonalComputerTerminal, "8");
-      deviceType.Add((int)DeviceType.MobileTerminal, "9");
+      deviceType.Add((int)DeviceType.UnattendedTerminal, "2");
+      deviceType.Add((int)DeviceType.SelfServiceTerminal, "3");
+      deviceType.Add((int)DeviceType.ElectronicCashRegister, "4");
+      deviceType.Add((int)DeviceType.PersonalComputerBasedTerminal, "5");
+      deviceType.Add((int)DeviceType.AirPay, "6");
+      deviceType.Add((int)DeviceType.WirelessPOS, "7");
+      deviceType.Add((int)DeviceType.Website, "8");
+      deviceType.Add((int)DeviceType.DialTerminal, "9");
       deviceType.Add((int)DeviceType.VirtualTerminal, "10");
       textMaps.Add(RequestValueId.DeviceType, deviceType);
 
       EnumTextValues marketType = new EnumTextValues();
-      // Only Ecommerce has a code. Any other MarketType maps to empty text, so the field is left
+      // Only Retail has a code. Any other MarketType maps to empty text, so the field is left
       // out.
-      marketType.Add((int)MarketType.Ecommerce, "2");
+      marketType.Add((int)MarketType.Retail, "2");
       textMaps.Add(RequestValueId.MarketType, marketType);
 
       return textMaps;

@@ -174,11 +174,12 @@ namespace BraneLia.BillIt.AuthorizeNet
 			}
 
 			// Indexes 2, 3, 4 and 6 are ResponseReasonCode, ResponseReasonText, ApprovalCode and
-			// TransactionID.
+			// TransactionID. The reason is also the response's one message.
 			reasonCode = (string)values[valueNames[2]];
 			reasonText = (string)values[valueNames[3]];
 			approvalCode = (string)values[valueNames[4]];
 			transactionID = (string)values[valueNames[6]];
+			messages.Add(new KeyValuePair<string, string>(reasonCode, reasonText));
 
 			// Field 0 alone decides Result and ErrorsOccurred.
 			ProcessResponseCode((string)values[valueNames[0]]);

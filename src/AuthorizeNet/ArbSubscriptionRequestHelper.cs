@@ -44,7 +44,7 @@ namespace BraneLia.BillIt.AuthorizeNet
 
         /// <summary>
         /// Returns the gateway text for an enum value, or an empty string when the id or the value
-        /// has no mapping. For example, SubscriptionIntervalUnit with the int of Month gives
+        /// has no mapping. For example, SubscriptionIntervalUnit with the int of Months gives
         /// "months".
         /// </summary>
         internal string GetXmlTextForEnumValue(RequestValueId id, int enumValue)
@@ -81,13 +81,13 @@ namespace BraneLia.BillIt.AuthorizeNet
                 textMaps = new EnumTextMaps();
 
                 EnumTextValues enumTextValues1 = new EnumTextValues();
-                enumTextValues1.Add((int)SubscriptionIntervalUnit.Day, "days");
-                enumTextValues1.Add((int)SubscriptionIntervalUnit.Month, "months");
+                enumTextValues1.Add((int)SubscriptionIntervalUnit.Days, "days");
+                enumTextValues1.Add((int)SubscriptionIntervalUnit.Months, "months");
                 textMaps.Add(RequestValueId.SubscriptionIntervalUnit, enumTextValues1);
 
                 EnumTextValues enumTextValues2 = new EnumTextValues();
-                enumTextValues2.Add((int)BankAccountType.Business, "businessChecking");
-                enumTextValues2.Add((int)BankAccountType.Personal, "checking");
+                enumTextValues2.Add((int)BankAccountType.BusinessChecking, "businessChecking");
+                enumTextValues2.Add((int)BankAccountType.Checking, "checking");
                 enumTextValues2.Add((int)BankAccountType.Savings, "savings");
                 textMaps.Add(RequestValueId.BankAccountType, enumTextValues2);
 
