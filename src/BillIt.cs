@@ -33,6 +33,7 @@ namespace BraneLia.BillIt
 		//Tracing
 		private TraceSwitch traceConfig = null;
 		private string traceFile = String.Empty;
+		private TextWriterTraceListener traceFileListener = null;
 		private string traceExceptionType = String.Empty;
 		private string traceExceptionDescription = String.Empty;
 
@@ -119,16 +120,23 @@ namespace BraneLia.BillIt
 			{
 				traceFile = value;
 
+				// The listener of an earlier assignment is removed and its file closed first.
+				if (null != traceFileListener)
+				{
+					System.Diagnostics.Trace.Listeners.Remove(traceFileListener);
+					traceFileListener.Close();
+					traceFileListener = null;
+				}
+
 				// A listener is added only when the file's directory exists; otherwise the path is
 				// stored but nothing is written there.
 				if (!String.IsNullOrEmpty(traceFile) && Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(traceFile))))
 				{
 					// OpenOrCreate does not truncate, so new output overwrites an existing file
-					// from its start. Each assignment adds another global listener, and listeners
-					// added earlier are never removed.
+					// from its start.
 					FileStream fs = new FileStream(traceFile, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
-					TextWriterTraceListener tlFile = new TextWriterTraceListener(fs);
-					System.Diagnostics.Trace.Listeners.Add(tlFile);
+					traceFileListener = new TextWriterTraceListener(fs);
+					System.Diagnostics.Trace.Listeners.Add(traceFileListener);
 				}
 			}
 		}
@@ -680,7 +688,11 @@ namespace BraneLia.BillIt
 			if (paymentDefaults == null)
 			{
 				if (true == createIfNull)
+				{
+					// Like a template that was set, this one cannot be sent itself.
 					paymentDefaults = CreatePayment();
+					paymentDefaults.CanSubmit = false;
+				}
 			}
 			else
 			{
@@ -723,7 +735,10 @@ namespace BraneLia.BillIt
 			if (subscriptionDefaults == null)
 			{
 				if (true == createIfNull)
+				{
 					subscriptionDefaults = CreateSubscription(SubscriptionRequestType.Create);
+					subscriptionDefaults.CanSubmit = false;
+				}
 			}
 			else
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -235,12 +236,12 @@ namespace BraneLia.BillIt
 					value = String.Format("{0}<|>{1}<|>{2}",
 						Uri.EscapeDataString(this.Name),
 						Uri.EscapeDataString(this.Description),
-						Uri.EscapeDataString(this.Amount.ToString("F2")));
+						Uri.EscapeDataString(this.Amount.ToString("F2", CultureInfo.InvariantCulture)));
 				}
 				else
 				{
-					// "F2" rounds to two places and uses the current culture's decimal separator.
-					value = this.Amount.ToString("F2");
+					// "F2" rounds to two places, with '.' as the decimal separator in every culture.
+					value = this.Amount.ToString("F2", CultureInfo.InvariantCulture);
 				}
 
 				return value;
@@ -254,20 +255,18 @@ namespace BraneLia.BillIt
 		private void SetFromString(string text)
 		{
 			Regex			rx = new Regex(ExtendedAmountRegEx);
-			// A Match always has at least the whole-match group plus the three named groups, so
-			// the count test holds even when nothing matched; a failed match then sets empty name
-			// and description and decimal.Parse throws on the empty amount.
+			// Text without both separators does not match and is refused.
 			Match			match = rx.Match(text);
 
-			if (match.Groups.Count >= 3)
+			if (match.Success)
 			{
 				// Parts are taken as they stand and not unescaped, so an escaped name read back
 				// keeps its percent codes.
 				this.Name			= match.Groups["name"].Value;
 				this.Description	= match.Groups["description"].Value;
-				// decimal.Parse uses the current culture and throws FormatException on text that
-				// is not a number.
-				this.Amount			= decimal.Parse(match.Groups["amount"].Value);
+				// decimal.Parse reads '.' as the decimal separator in every culture and throws
+				// FormatException on text that is not a number.
+				this.Amount			= decimal.Parse(match.Groups["amount"].Value, CultureInfo.InvariantCulture);
 				this.IsDirty		= true;
 			}
 			else

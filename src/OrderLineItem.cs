@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Web;
 
@@ -226,8 +227,8 @@ namespace BraneLia.BillIt
 					Uri.EscapeDataString(this.ID),
 					Uri.EscapeDataString(this.Name),
 					Uri.EscapeDataString(this.Description),
-					Uri.EscapeDataString(this.Quantity.ToString("F2")),
-					Uri.EscapeDataString(this.UnitPrice.ToString("F2")),
+					Uri.EscapeDataString(this.Quantity.ToString("F2", CultureInfo.InvariantCulture)),
+					Uri.EscapeDataString(this.UnitPrice.ToString("F2", CultureInfo.InvariantCulture)),
 					this.IsTaxable);
 			}
 		}

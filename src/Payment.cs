@@ -133,9 +133,9 @@ namespace BraneLia.BillIt
 
             extendedDuty    =   new ExtendedAmountsArray(this, ExtendedAmountType.Duty);
             extendedDuty.SetValueIds( RequestValueId.Duty,
-                                      RequestValueId.FreightName,
-                                      RequestValueId.FreightDescription,
-                                      RequestValueId.FreightAmount);
+                                      RequestValueId.DutyName,
+                                      RequestValueId.DutyDescription,
+                                      RequestValueId.DutyAmount);
 
 
             isSubmitted  =   false;
@@ -838,7 +838,8 @@ namespace BraneLia.BillIt
         /// Submits the payment and then locks every value. A BillItInternalException is swallowed:
         /// the method returns null and the payment stays unlocked, so values can still be changed
         /// and the submit retried. Any other exception reaches the caller, including the
-        /// InvalidOperationException raised when CanSubmit is false.
+        /// InvalidOperationException raised when CanSubmit is false or the payment was already
+        /// submitted.
         /// </summary>
         [ComVisible(false)]
         public Response     Submit()
@@ -1705,13 +1706,19 @@ namespace BraneLia.BillIt
         #region Private properties and methods
 
         /// <summary>
-        /// Raises InvalidOperationException when CanSubmit is false.
+        /// Raises InvalidOperationException when CanSubmit is false or the payment was submitted
+        /// and not Reset or Cleared since.
         /// </summary>
         private Response     SubmitRequest()
         {
             if (!canSubmit)
             {
                 throw new InvalidOperationException("This payment cannot be submitted.");
+            }
+
+            if (isSubmitted)
+            {
+                throw new InvalidOperationException("This payment has already been submitted.");
             }
 
             // The previous response is cleared first, so if the gateway call throws, Response
@@ -1775,11 +1782,16 @@ namespace BraneLia.BillIt
         /// second case the character after it is dropped too. Examples: "%B123?" gives start 1 and
         /// end 5, the last character is '?', so end becomes 4 and the result is "B123". "%B123?X"
         /// gives end 6; 'X' is not the sentinel but the '?' before it is, so end becomes 4 and the
-        /// result is again "B123". Input with no sentinels comes back whole. Expects a non-null
-        /// value of at least two characters whenever the last character is not the end sentinel.
+        /// result is again "B123". Input with no sentinels comes back whole, and an empty value
+        /// comes back empty. Expects a non-null value.
         /// </summary>
         private static string RemoveTrackDataSentinals(string value, char startSentinal, char endSentinal)
         {
+            if (value.Length == 0)
+            {
+                return value;
+            }
+
             char    [] data     = value.ToCharArray();
             int     start       = data[0] == startSentinal ? 1 : 0;
             int     end         = value.Length - 1;
@@ -1788,7 +1800,7 @@ namespace BraneLia.BillIt
             {
                 end--;
             }
-            else if (data[end - 1] == endSentinal)
+            else if (end > 0 && data[end - 1] == endSentinal)
             {
                 end -= 2;
             }

@@ -634,6 +634,11 @@ namespace BraneLia.BillIt
 				throw new InvalidOperationException("This subscription cannot be submitted.");
 			}
 
+			if (SubscriptionState.Ready != state)
+			{
+				throw new InvalidOperationException("This subscription has already been submitted.");
+			}
+
 			try
 			{
 				response = SubmitRequest();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using BraneLia.BillIt.Common;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 
 
@@ -288,8 +289,8 @@ namespace BraneLia.BillIt.AuthorizeNet
 
 		/// <summary>
 		/// Maps 1 to Success, 2 to Declined, 3 to Error and 4 to Pending, and only Declined and
-		/// Error set ErrorsOccurred. An empty code gives Unknown with ErrorsOccurred set, while
-		/// text that is not a number leaves both values as they were.
+		/// Error of these set ErrorsOccurred. An empty code or any other number gives Unknown with
+		/// ErrorsOccurred set, while text that is not a number leaves both values as they were.
 		/// </summary>
 		void ProcessResponseCode(string responseCodeText)
 		{
@@ -317,8 +318,8 @@ namespace BraneLia.BillIt.AuthorizeNet
 							result = ResultValue.Pending;
 							break;
 						default:
-							this.errorsOccurred = false;
-							result = ResultValue.Success;
+							this.errorsOccurred = true;
+							result = ResultValue.Unknown;
 							break;
 					}
 				}
@@ -358,6 +359,7 @@ namespace BraneLia.BillIt.AuthorizeNet
 
 				UTF8Encoding encoder = new UTF8Encoding();
 				byte[] hash = md5Provider.ComputeHash(encoder.GetBytes(stringToHash));
+				md5Provider.Clear();
 
 				StringBuilder hashBuilder = new StringBuilder();
 				for (int i = 0; i < hash.Length; i++)
@@ -376,8 +378,10 @@ namespace BraneLia.BillIt.AuthorizeNet
 		}
 
 		/// <summary>
-		/// Fills the shared list only on first use, and later instances reuse it.
+		/// Fills the shared list only on first use, and later instances reuse it. Callers wait for
+		/// one another, so none reads a half-filled list.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		static void InitializeResponseValueNames()
 		{
 			if (null == valueNames)

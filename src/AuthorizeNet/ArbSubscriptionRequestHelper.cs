@@ -75,32 +75,34 @@ namespace BraneLia.BillIt.AuthorizeNet
         /// </summary>
         internal static void CreateEnumTextMaps()
         {
-            // The guard keeps a second call from replacing maps that already exist.
+            // The guard keeps a second call from replacing maps that already exist. The maps are
+            // shared only once they are full.
             if (textMaps == null)
             {
-                textMaps = new EnumTextMaps();
+                EnumTextMaps maps = new EnumTextMaps();
 
                 EnumTextValues enumTextValues1 = new EnumTextValues();
                 enumTextValues1.Add((int)SubscriptionIntervalUnit.Days, "days");
                 enumTextValues1.Add((int)SubscriptionIntervalUnit.Months, "months");
-                textMaps.Add(RequestValueId.SubscriptionIntervalUnit, enumTextValues1);
+                maps.Add(RequestValueId.SubscriptionIntervalUnit, enumTextValues1);
 
                 EnumTextValues enumTextValues2 = new EnumTextValues();
                 enumTextValues2.Add((int)BankAccountType.BusinessChecking, "businessChecking");
                 enumTextValues2.Add((int)BankAccountType.Checking, "checking");
                 enumTextValues2.Add((int)BankAccountType.Savings, "savings");
-                textMaps.Add(RequestValueId.BankAccountType, enumTextValues2);
+                maps.Add(RequestValueId.BankAccountType, enumTextValues2);
 
                 EnumTextValues enumTextValues3 = new EnumTextValues();
                 enumTextValues3.Add((int)ECheckType.CCD, "CCD");
                 enumTextValues3.Add((int)ECheckType.PPD, "PPD");
                 enumTextValues3.Add((int)ECheckType.WEB, "WEB");
-                textMaps.Add(RequestValueId.ECheckType, enumTextValues3);
+                maps.Add(RequestValueId.ECheckType, enumTextValues3);
 
                 EnumTextValues enumTextValues4 = new EnumTextValues();
                 enumTextValues4.Add((int)CustomerType.Business, "business");
                 enumTextValues4.Add((int)CustomerType.Individual, "individual");
-                textMaps.Add(RequestValueId.CustomerType, enumTextValues4);
+                maps.Add(RequestValueId.CustomerType, enumTextValues4);
+                textMaps = maps;
             }
         }
 

@@ -58,6 +58,7 @@ namespace BillIt.Tests
             string loud = KeyFile();
 
             billIt.TraceFile = traceFile;
+            billIt.TraceFile = traceFile;
             billIt.LoadLicenseKeyFile(quiet);
             billIt.TraceLevel = TraceLevel.Verbose;
             billIt.LoadLicenseKeyFile(loud);

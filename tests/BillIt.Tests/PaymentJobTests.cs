@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 using BraneLia.BillIt;
@@ -92,7 +93,11 @@ namespace BillIt.Tests
             payment.Duty.Add(0.50m, "Duty", "import");
             payment.Amount = payment.CalculateTotalAmount(true, true, true, true);
 
+            // Amounts go out with '.' where the culture writes a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             string text = payment.RequestText;
+            CultureInfo.CurrentCulture = culture;
             foreach (string field in new[] { "x_ship_to_first_name=Ada", "x_ship_to_city=London", "x_amount=13.50",
                 "x_line_item=SKU1<|>Widget<|>A%20widget<|>2.00<|>5.00<|>True", "x_tax=VAT<|><|>1.00", "x_freight=2.00",
                 "x_duty=Duty<|>import<|>0.50", "x_description=a%5C%7Cb%5C%5Cc%20%26%20d" })
@@ -123,6 +128,7 @@ namespace BillIt.Tests
             payment.CustomerBillTo.FirstName = "Ada";
             Assert.Equal(ResultValue.Success, payment.Submit().Result);
 
+            Assert.Throws<InvalidOperationException>(() => payment.Submit());
             Assert.Throws<InvalidOperationException>(() => payment.Amount = 6.00m);
             Assert.Throws<InvalidOperationException>(() => payment.CustomerBillTo.FirstName = "Bea");
             Assert.Throws<InvalidOperationException>(() => payment.CopyBillToToShipTo());
@@ -188,6 +194,10 @@ namespace BillIt.Tests
             payment.Reset();
             Assert.Contains("x_cpversion=1.0", payment.RequestText);
             Assert.DoesNotContain("x_version", payment.RequestText);
+            payment.Track1 = "";
+            payment.Track2 = "4";
+            Assert.Equal("", payment.Track1);
+            Assert.Equal("4", payment.Track2);
         }
 
         [Fact]

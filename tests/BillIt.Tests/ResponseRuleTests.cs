@@ -12,6 +12,7 @@ namespace BillIt.Tests
         [InlineData("3", ResultValue.Error, true)]
         [InlineData("4", ResultValue.Pending, false)]
         [InlineData("", ResultValue.Unknown, true)]
+        [InlineData("0", ResultValue.Unknown, true)]
         public void ResponseCode_MapsToResult(string code, ResultValue result, bool errorsOccurred)
         {
             AimResponse response = new AimResponse(new AimPaymentRequest(), "|" + code + "|,|1|,|7|,|Reason|,||,||,|0|");

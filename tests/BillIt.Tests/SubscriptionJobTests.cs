@@ -85,6 +85,7 @@ namespace BillIt.Tests
             Assert.Equal("ref-8", PaymentJobTests.Value(created, "refId"));
             Assert.Equal(created.TransactionId, PaymentJobTests.Value(created, "subscriptionId"));
             Assert.Throws<InvalidOperationException>(() => subscription.Amount = 2.00m);
+            Assert.Throws<InvalidOperationException>(() => subscription.Submit());
         }
 
         [Fact]
