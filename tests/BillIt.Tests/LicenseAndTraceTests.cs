@@ -58,6 +58,7 @@ namespace BillIt.Tests
             string loud = KeyFile();
 
             billIt.TraceFile = traceFile;
+            // Setting the same file again replaces the first listener and its open file.
             billIt.TraceFile = traceFile;
             billIt.LoadLicenseKeyFile(quiet);
             billIt.TraceLevel = TraceLevel.Verbose;
