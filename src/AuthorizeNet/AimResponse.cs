@@ -156,7 +156,7 @@ namespace BraneLia.BillIt.AuthorizeNet
 			int customId = 1;
 			this.values.Clear();
 
-			List<string> list = TokenizeReponseText();
+			List<string> list = TokenizeResponseText();
 
 			string name;
 			foreach (string token in list)
@@ -174,19 +174,18 @@ namespace BraneLia.BillIt.AuthorizeNet
 				values.Add(name, token);
 			}
 
-			// Indexes 2, 3, 4 and 6 are ResponseReasonCode, ResponseReasonText, ApprovalCode and
-			// TransactionID. The reason is also the response's one message.
-			reasonCode = (string)values[valueNames[2]];
-			reasonText = (string)values[valueNames[3]];
-			approvalCode = (string)values[valueNames[4]];
-			transactionID = (string)values[valueNames[6]];
+			// The reason is also the response's one message.
+			reasonCode = (string)values[valueNames[AimResponseIndex.ReasonCode]];
+			reasonText = (string)values[valueNames[AimResponseIndex.ReasonText]];
+			approvalCode = (string)values[valueNames[AimResponseIndex.ApprovalCode]];
+			transactionID = (string)values[valueNames[AimResponseIndex.TransactionID]];
 			messages.Add(new KeyValuePair<string, string>(reasonCode, reasonText));
 
 			// Field 0 alone decides Result and ErrorsOccurred.
-			ProcessResponseCode((string)values[valueNames[0]]);
+			ProcessResponseCode((string)values[valueNames[AimResponseIndex.Code]]);
 		}
 
-		List<string> TokenizeReponseText()
+		List<string> TokenizeResponseText()
 		{
 			List<string> tokenList = new List<string>();
 
@@ -234,10 +233,10 @@ namespace BraneLia.BillIt.AuthorizeNet
 					case LexState.NoState:
 						switch (inChar)
 						{
-							case ',':
+							case AimResponseParsingConstants.ResponseDelimiterChar:
 								state = LexState.NoState;
 								break;
-							case '|':
+							case AimResponseParsingConstants.ResponseEncapsulatorChar:
 								state = LexState.InToken;
 								break;
 							default:
@@ -248,10 +247,10 @@ namespace BraneLia.BillIt.AuthorizeNet
 					case LexState.InToken:
 						switch (inChar)
 						{
-							case '\\':
+							case AimResponseParsingConstants.EscapeValChar:
 								state = LexState.Escaped;
 								break;
-							case '|':
+							case AimResponseParsingConstants.ResponseEncapsulatorChar:
 								state = LexState.EndToken;
 								break;
 							default:
@@ -262,8 +261,8 @@ namespace BraneLia.BillIt.AuthorizeNet
 					case LexState.Escaped:
 						switch (inChar)
 						{
-							case '\\':
-							case '|':
+							case AimResponseParsingConstants.EscapeValChar:
+							case AimResponseParsingConstants.ResponseEncapsulatorChar:
 								builder.Append(inChar);
 								state = LexState.InToken;
 								break;
@@ -301,19 +300,19 @@ namespace BraneLia.BillIt.AuthorizeNet
 				{
 					switch (code)
 					{
-						case 1:
+						case AimResponseCodes.Approved:
 							this.errorsOccurred = false;
 							result = ResultValue.Success;
 							break;
-						case 2:
+						case AimResponseCodes.Declined:
 							this.errorsOccurred = true;
 							result = ResultValue.Declined;
 							break;
-						case 3:
+						case AimResponseCodes.Error:
 							this.errorsOccurred = true;
 							result = ResultValue.Error;
 							break;
-						case 4:
+						case AimResponseCodes.Pending:
 							this.errorsOccurred = false;
 							result = ResultValue.Pending;
 							break;
@@ -341,11 +340,11 @@ namespace BraneLia.BillIt.AuthorizeNet
 		{
 			HashResult returnValue = HashResult.NoneReturned;
 
-			string sentHash = (string)values[valueNames[37]];
+			string sentHash = (string)values[valueNames[AimResponseIndex.MD5Hash]];
 
 			if (!string.IsNullOrEmpty(sentHash))
 			{
-				string amountString = (string)values[valueNames[9]];
+				string amountString = (string)values[valueNames[AimResponseIndex.Amount]];
 
 				string stringToHash = string.Format("{0}{1}{2}{3}",
 					hashKey, this.parent.LoginId, transactionID, amountString);

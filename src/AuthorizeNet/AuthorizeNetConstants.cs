@@ -6,7 +6,7 @@ namespace BraneLia.BillIt.AuthorizeNet {
   internal static class AimResponseCodes {
 
     internal const int Approved = 1;
-    internal const int Declinde = 2;
+    internal const int Declined = 2;
     internal const int Error = 3;
     internal const int Pending = 4;
   }
