@@ -42,7 +42,7 @@ namespace BraneLia.BillIt.AuthorizeNet
     {
       get
       {
-        return new Uri("https://secure.authorize.net/gateway/transact.dll");
+        return new Uri(AimUris.LiveCNPApi);
       }
     }
 
@@ -50,7 +50,7 @@ namespace BraneLia.BillIt.AuthorizeNet
     {
       get
       {
-        return new Uri("https://test.authorize.net/gateway/transact.dll");
+        return new Uri(AimUris.TestCNPApi);
       }
     }
 
@@ -97,13 +97,13 @@ namespace BraneLia.BillIt.AuthorizeNet
         // The endpoint is replaced here on every Initialize, which overrides any GatewayUri
         // assigned earlier. Set GatewayUri after Initialize or Clear if the test gateway is
         // wanted.
-        gatewayUri = new Uri("https://cardpresent.authorize.net/gateway/transact.dll");
+        gatewayUri = new Uri(AimUris.DefaultCPApi);
         SetProperty(RequestValueId.CPVersion, "1.0");
         SetProperty(RequestValueId.CPResponseFormat, 1);
       }
       else
       {
-        gatewayUri = new Uri("https://secure.authorize.net/gateway/transact.dll");
+        gatewayUri = new Uri(AimUris.DefaultCNPApi);
         SetProperty(RequestValueId.Version, "3.1");
         SetProperty(RequestValueId.DelimitData, true);
         SetProperty(RequestValueId.RelayResponse, false);
@@ -111,8 +111,8 @@ namespace BraneLia.BillIt.AuthorizeNet
       // Both payment kinds ask for comma-delimited, "|"-encapsulated replies. EscapedText fields
       // escape "|" with a backslash for this reason, and AimResponse is handed this request to
       // parse the reply.
-      SetProperty(RequestValueId.DelimiterChar, ",");
-      SetProperty(RequestValueId.EncapsulateChar, "|");
+      SetProperty(RequestValueId.DelimiterChar, AimResponseParsingConstants.ResponseDelimiter);
+      SetProperty(RequestValueId.EncapsulateChar, AimResponseParsingConstants.ResponseEncapsulator);
     }
 
     public void SetProperty(RequestValueId id, object value)
@@ -147,8 +147,8 @@ namespace BraneLia.BillIt.AuthorizeNet
           // Backslashes are doubled before "|" is escaped. If the order were reversed, the
           // backslash added in front of each "|" would be doubled too, and "a|b" would become
           // "a\\\|b" instead of "a\|b".
-          text = ((string)value).Replace("\\", "\\\\");
-          text = text.Replace("|", "\\|");
+          text = ((string)value).Replace(AimResponseParsingConstants.EscapeVal, AimResponseParsingConstants.EscapedEscapeVal);
+          text = text.Replace(AimResponseParsingConstants.ResponseEncapsulator, AimResponseParsingConstants.EscapedEncapsulator);
           break;
         case RequestValueDataType.EnumValue:
           // Integers and any enum type are accepted here, and the enum is unboxed straight to int.
@@ -165,8 +165,7 @@ namespace BraneLia.BillIt.AuthorizeNet
           {
             throw new BillItInternalException(String.Format("{0} must be a 32-bit integer value.", descriptor.ElementName));
           }
-          int ivalue = (int)value;
-          text = ivalue.ToString();
+          text = ((int)value).ToString();
           break;
         case RequestValueDataType.MoneyValue:
           if (!(value is decimal))
@@ -400,205 +399,205 @@ namespace BraneLia.BillIt.AuthorizeNet
     {
       RequestValueDescriptors schema = new RequestValueDescriptors();
       schema.Add(RequestValueId.Version,
-        new RequestValueDescriptor(RequestValueId.Version, "x_version"));
+        new RequestValueDescriptor(RequestValueId.Version, AimConstants.Version));
       schema.Add(RequestValueId.CPVersion,
-        new RequestValueDescriptor(RequestValueId.CPVersion, "x_cpversion"));
+        new RequestValueDescriptor(RequestValueId.CPVersion, AimConstants.CPVersion));
       schema.Add(RequestValueId.DelimitData,
-        new RequestValueDescriptor(RequestValueId.DelimitData, "x_delim_data",
+        new RequestValueDescriptor(RequestValueId.DelimitData, AimConstants.DelimitData,
         RequestValueDataType.TrueFalse));
       schema.Add(RequestValueId.CPResponseFormat,
-        new RequestValueDescriptor(RequestValueId.CPResponseFormat, "x_response_format",
+        new RequestValueDescriptor(RequestValueId.CPResponseFormat, AimConstants.CPResponseFormat,
         RequestValueDataType.IntValue));
       schema.Add(RequestValueId.RelayResponse,
         new RequestValueDescriptor(RequestValueId.RelayResponse,
-        "x_relay_response", RequestValueDataType.TrueFalse));
+        AimConstants.RelayResponse, RequestValueDataType.TrueFalse));
       schema.Add(RequestValueId.TestMode,
-        new RequestValueDescriptor(RequestValueId.TestMode, "x_test_request",
+        new RequestValueDescriptor(RequestValueId.TestMode, AimConstants.TestRequest,
         RequestValueDataType.TrueFalse));
       schema.Add(RequestValueId.MerchantId,
-        new RequestValueDescriptor(RequestValueId.MerchantId, "x_login"));
+        new RequestValueDescriptor(RequestValueId.MerchantId, AimConstants.MerchantId));
       schema.Add(RequestValueId.TransactionKey,
-        new RequestValueDescriptor(RequestValueId.TransactionKey, "x_tran_key"));
+        new RequestValueDescriptor(RequestValueId.TransactionKey, AimConstants.TransactionKey));
       schema.Add(RequestValueId.DelimiterChar,
-        new RequestValueDescriptor(RequestValueId.DelimiterChar, "x_delim_char"));
+        new RequestValueDescriptor(RequestValueId.DelimiterChar, AimConstants.DelimiterChar));
       schema.Add(RequestValueId.EncapsulateChar,
-        new RequestValueDescriptor(RequestValueId.EncapsulateChar, "x_encap_char"));
+        new RequestValueDescriptor(RequestValueId.EncapsulateChar, AimConstants.EncapsulateChar));
       schema.Add(RequestValueId.DuplicateCheckTimeout,
         new RequestValueDescriptor(RequestValueId.DuplicateCheckTimeout,
-        "x_duplicate_window",
+        AimConstants.DuplicateCheckTimeout,
         RequestValueDataType.IntValue));
       schema.Add(RequestValueId.Amount, new RequestValueDescriptor(RequestValueId.Amount,
-        "x_amount", RequestValueDataType.MoneyValue));
+        AimConstants.Amount, RequestValueDataType.MoneyValue));
       schema.Add(RequestValueId.CurrencyCode,
-        new RequestValueDescriptor(RequestValueId.CurrencyCode, "x_currency_code"));
+        new RequestValueDescriptor(RequestValueId.CurrencyCode, AimConstants.CurrencyCode));
       schema.Add(RequestValueId.RequestType,
-        new RequestValueDescriptor(RequestValueId.RequestType, "x_type",
+        new RequestValueDescriptor(RequestValueId.RequestType, AimConstants.RequestType,
         RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.PaymentMethod,
-        new RequestValueDescriptor(RequestValueId.PaymentMethod, "x_method",
+        new RequestValueDescriptor(RequestValueId.PaymentMethod, AimConstants.PaymentMethod,
         RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.TransactionId,
-        new RequestValueDescriptor(RequestValueId.TransactionId, "x_trans_id"));
+        new RequestValueDescriptor(RequestValueId.TransactionId, AimConstants.TransactionId));
       schema.Add(RequestValueId.AuthorizationCode,
-        new RequestValueDescriptor(RequestValueId.AuthorizationCode, "x_auth_code"));
+        new RequestValueDescriptor(RequestValueId.AuthorizationCode, AimConstants.AuthorizationCode));
       schema.Add(RequestValueId.IsRecurringBilling,
         new RequestValueDescriptor(RequestValueId.IsRecurringBilling,
-        "x_recurring_billing", RequestValueDataType.YesNo));
+        AimConstants.IsRecurringBilling, RequestValueDataType.YesNo));
       schema.Add(RequestValueId.CreditCardNumber,
         new RequestValueDescriptor(RequestValueId.CreditCardNumber,
-        "x_card_num"));
+        AimConstants.CreditCardNumber));
       schema.Add(RequestValueId.CreditCardExpiration,
         new RequestValueDescriptor(RequestValueId.CreditCardExpiration,
-        "x_exp_date", RequestValueDataType.MonthYear));
+        AimConstants.CreditCardExpiration, RequestValueDataType.MonthYear));
       schema.Add(RequestValueId.CreditCardCode,
-        new RequestValueDescriptor(RequestValueId.CreditCardCode, "x_card_code"));
+        new RequestValueDescriptor(RequestValueId.CreditCardCode, AimConstants.CreditCardCode));
       schema.Add(RequestValueId.CreditCardAuthenticationIndicator,
         new RequestValueDescriptor(RequestValueId.CreditCardAuthenticationIndicator,
-        "x_authentication_indicator"));
+        AimConstants.CreditCardAuthenticationIndicator));
       schema.Add(RequestValueId.CreditCardAuthenticationValue,
         new RequestValueDescriptor(RequestValueId.CreditCardAuthenticationValue,
-        "x_cardholder_authentication_value"));
+        AimConstants.CreditCardAuthenticationValue));
       schema.Add(RequestValueId.BankRoutingNumber,
         new RequestValueDescriptor(RequestValueId.BankRoutingNumber,
-        "x_bank_aba_code"));
+        AimConstants.BankRoutingNumber));
       schema.Add(RequestValueId.BankAccountNumber,
         new RequestValueDescriptor(RequestValueId.BankAccountNumber,
-        "x_bank_acct_num"));
+        AimConstants.BankAccountNumber));
       schema.Add(RequestValueId.BankAccountType,
         new RequestValueDescriptor(RequestValueId.BankAccountType,
-        "x_bank_acct_type", RequestValueDataType.EnumValue));
+        AimConstants.BankAccountType, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.BankName,
         new RequestValueDescriptor(RequestValueId.BankName,
-        "x_bank_name"));
+        AimConstants.BankName));
       schema.Add(RequestValueId.BankNameOnAccount,
         new RequestValueDescriptor(RequestValueId.BankNameOnAccount,
-        "x_bank_acct_name"));
+        AimConstants.BankNameOnAccount));
       schema.Add(RequestValueId.ECheckType,
         new RequestValueDescriptor(RequestValueId.ECheckType,
-        "x_echeck_type", RequestValueDataType.EnumValue));
+        AimConstants.ECheckType, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.MerchantEmail,
         new RequestValueDescriptor(RequestValueId.MerchantEmail,
-        "x_merchant_email", RequestValueDataType.EscapedText));
+        AimConstants.MerchantEmail, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerId,
         new RequestValueDescriptor(RequestValueId.CustomerId,
-        "x_cust_id", RequestValueDataType.EscapedText));
+        AimConstants.CustomerId, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerType,
         new RequestValueDescriptor(RequestValueId.CustomerType,
-        "x_customer_organization_type", RequestValueDataType.EnumValue));
+        AimConstants.CustomerType, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.BillToFirstName,
         new RequestValueDescriptor(RequestValueId.BillToFirstName,
-        "x_first_name", RequestValueDataType.EscapedText));
+        AimConstants.BillToFirstName, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToLastName,
         new RequestValueDescriptor(RequestValueId.BillToLastName,
-        "x_last_name", RequestValueDataType.EscapedText));
+        AimConstants.BillToLastName, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToCompany,
         new RequestValueDescriptor(RequestValueId.BillToCompany,
-        "x_company", RequestValueDataType.EscapedText));
+        AimConstants.BillToCompany, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToAddress,
         new RequestValueDescriptor(RequestValueId.BillToAddress,
-        "x_address", RequestValueDataType.EscapedText));
+        AimConstants.BillToAddress, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToCity,
         new RequestValueDescriptor(RequestValueId.BillToCity,
-        "x_city", RequestValueDataType.EscapedText));
+        AimConstants.BillToCity, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToState,
         new RequestValueDescriptor(RequestValueId.BillToState,
-        "x_state", RequestValueDataType.EscapedText));
+        AimConstants.BillToState, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToZip,
         new RequestValueDescriptor(RequestValueId.BillToZip,
-        "x_zip", RequestValueDataType.EscapedText));
+        AimConstants.BillToZip, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.BillToCountry,
         new RequestValueDescriptor(RequestValueId.BillToCountry,
-        "x_country", RequestValueDataType.EscapedText));
+        AimConstants.BillToCountry, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToFirstName,
         new RequestValueDescriptor(RequestValueId.ShipToFirstName,
-        "x_ship_to_first_name", RequestValueDataType.EscapedText));
+        AimConstants.ShipToFirstName, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToLastName,
         new RequestValueDescriptor(RequestValueId.ShipToLastName,
-        "x_ship_to_last_name", RequestValueDataType.EscapedText));
+        AimConstants.ShipToLastName, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToCompany,
         new RequestValueDescriptor(RequestValueId.ShipToCompany,
-        "x_ship_to_company", RequestValueDataType.EscapedText));
+        AimConstants.ShipToCompany, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToAddress,
         new RequestValueDescriptor(RequestValueId.ShipToAddress,
-        "x_ship_to_address", RequestValueDataType.EscapedText));
+        AimConstants.ShipToAddress, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToCity,
         new RequestValueDescriptor(RequestValueId.ShipToCity,
-        "x_ship_to_city", RequestValueDataType.EscapedText));
+        AimConstants.ShipToCity, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToState,
         new RequestValueDescriptor(RequestValueId.ShipToState,
-        "x_ship_to_state", RequestValueDataType.EscapedText));
+        AimConstants.ShipToState, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToZip,
         new RequestValueDescriptor(RequestValueId.ShipToZip,
-        "x_ship_to_zip", RequestValueDataType.EscapedText));
+        AimConstants.ShipToZip, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.ShipToCountry,
         new RequestValueDescriptor(RequestValueId.ShipToCountry,
-        "x_ship_to_country", RequestValueDataType.EscapedText));
+        AimConstants.ShipToCountry, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerEmail,
         new RequestValueDescriptor(RequestValueId.CustomerEmail,
-        "x_email", RequestValueDataType.EscapedText));
+        AimConstants.CustomerEmail, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerNotify,
         new RequestValueDescriptor(RequestValueId.CustomerNotify,
-        "x_email_customer", RequestValueDataType.EnumValue));
+        AimConstants.CustomerNotify, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.CustomerPhoneNumber,
         new RequestValueDescriptor(RequestValueId.CustomerPhoneNumber,
-        "x_phone", RequestValueDataType.EscapedText));
+        AimConstants.CustomerPhoneNumber, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerFaxNumber,
         new RequestValueDescriptor(RequestValueId.CustomerFaxNumber,
-        "x_fax", RequestValueDataType.EscapedText));
+        AimConstants.CustomerFaxNumber, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.CustomerIP,
         new RequestValueDescriptor(RequestValueId.CustomerIP,
-        "x_customer_ip"));
+        AimConstants.CustomerIP));
       schema.Add(RequestValueId.CustomerTaxId,
         new RequestValueDescriptor(RequestValueId.CustomerTaxId,
-        "x_customer_tax_id"));
+        AimConstants.CustomerTaxId));
       schema.Add(RequestValueId.CustomerDriversLicenseNumber,
         new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseNumber,
-        "x_drivers_license_num"));
+        AimConstants.CustomerDriversLicenseNumber));
       schema.Add(RequestValueId.CustomerDriversLicenseState,
         new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseState,
-        "x_drivers_license_state"));
+        AimConstants.CustomerDriversLicenseState));
       schema.Add(RequestValueId.CustomerDriversLicenseDateOfBirth,
         new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseDateOfBirth,
-        "x_drivers_license_dob", RequestValueDataType.YearMonthDay));
+        AimConstants.CustomerDriversLicenseDateOfBirth, RequestValueDataType.YearMonthDay));
       schema.Add(RequestValueId.OrderInvoiceNumber,
         new RequestValueDescriptor(RequestValueId.OrderInvoiceNumber,
-        "x_invoice_num", RequestValueDataType.EscapedText));
+        AimConstants.OrderInvoiceNumber, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.OrderDescription,
         new RequestValueDescriptor(RequestValueId.OrderDescription,
-        "x_description", RequestValueDataType.EscapedText));
+        AimConstants.OrderDescription, RequestValueDataType.EscapedText));
       // Line items are MultiString, so the caller builds the complete, already-encoded value.
       schema.Add(RequestValueId.OrderLineItems,
         new RequestValueDescriptor(RequestValueId.OrderLineItems,
-        "x_line_item", RequestValueDataType.MultiString));
+        AimConstants.OrderLineItems, RequestValueDataType.MultiString));
       schema.Add(RequestValueId.PurchaseOrderNumber,
         new RequestValueDescriptor(RequestValueId.PurchaseOrderNumber,
-        "x_po_num", RequestValueDataType.EscapedText));
+        AimConstants.PurchaseOrderNumber, RequestValueDataType.EscapedText));
       schema.Add(RequestValueId.IsTaxExempt,
         new RequestValueDescriptor(RequestValueId.IsTaxExempt,
-        "x_tax_exempt", RequestValueDataType.TrueFalse));
+        AimConstants.IsTaxExempt, RequestValueDataType.TrueFalse));
       // Tax, freight and duty use MultiString, so they go out unencoded and the caller supplies
       // the already-formatted text.
       schema.Add(RequestValueId.Tax,
         new RequestValueDescriptor(RequestValueId.Tax,
-        "x_tax", RequestValueDataType.MultiString));
+        AimConstants.Tax, RequestValueDataType.MultiString));
       schema.Add(RequestValueId.Freight,
         new RequestValueDescriptor(RequestValueId.Freight,
-        "x_freight", RequestValueDataType.MultiString));
+        AimConstants.Freight, RequestValueDataType.MultiString));
       schema.Add(RequestValueId.Duty,
         new RequestValueDescriptor(RequestValueId.Duty,
-        "x_duty", RequestValueDataType.MultiString));
+        AimConstants.Duty, RequestValueDataType.MultiString));
       schema.Add(RequestValueId.DeviceType,
         new RequestValueDescriptor(RequestValueId.DeviceType,
-        "x_device_type", RequestValueDataType.EnumValue));
+        AimConstants.DeviceType, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.MarketType,
         new RequestValueDescriptor(RequestValueId.MarketType,
-        "x_market_type", RequestValueDataType.EnumValue));
+        AimConstants.MarketType, RequestValueDataType.EnumValue));
       schema.Add(RequestValueId.Track1,
-        new RequestValueDescriptor(RequestValueId.Track1, "x_track1"));
+        new RequestValueDescriptor(RequestValueId.Track1, AimConstants.Track1));
       schema.Add(RequestValueId.Track2,
-        new RequestValueDescriptor(RequestValueId.Track2, "x_track2"));
+        new RequestValueDescriptor(RequestValueId.Track2, AimConstants.Track2));
       schema.Add(RequestValueId.UserRef,
-        new RequestValueDescriptor(RequestValueId.UserRef, "x_user_ref"));
+        new RequestValueDescriptor(RequestValueId.UserRef, AimConstants.UserRef));
 
       return schema;
     }
