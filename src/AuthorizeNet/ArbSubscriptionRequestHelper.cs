@@ -81,27 +81,27 @@ namespace BraneLia.BillIt.AuthorizeNet
             {
                 EnumTextMaps maps = new EnumTextMaps();
 
-                EnumTextValues enumTextValues1 = new EnumTextValues();
-                enumTextValues1.Add((int)SubscriptionIntervalUnit.Days, "days");
-                enumTextValues1.Add((int)SubscriptionIntervalUnit.Months, "months");
-                maps.Add(RequestValueId.SubscriptionIntervalUnit, enumTextValues1);
+                EnumTextValues intervalUnit = new EnumTextValues();
+                intervalUnit.Add((int)SubscriptionIntervalUnit.Days, "days");
+                intervalUnit.Add((int)SubscriptionIntervalUnit.Months, "months");
+                maps.Add(RequestValueId.SubscriptionIntervalUnit, intervalUnit);
 
-                EnumTextValues enumTextValues2 = new EnumTextValues();
-                enumTextValues2.Add((int)BankAccountType.BusinessChecking, "businessChecking");
-                enumTextValues2.Add((int)BankAccountType.Checking, "checking");
-                enumTextValues2.Add((int)BankAccountType.Savings, "savings");
-                maps.Add(RequestValueId.BankAccountType, enumTextValues2);
+                EnumTextValues bankAccountType = new EnumTextValues();
+                bankAccountType.Add((int)BankAccountType.BusinessChecking, "businessChecking");
+                bankAccountType.Add((int)BankAccountType.Checking, "checking");
+                bankAccountType.Add((int)BankAccountType.Savings, "savings");
+                maps.Add(RequestValueId.BankAccountType, bankAccountType);
 
-                EnumTextValues enumTextValues3 = new EnumTextValues();
-                enumTextValues3.Add((int)ECheckType.CCD, "CCD");
-                enumTextValues3.Add((int)ECheckType.PPD, "PPD");
-                enumTextValues3.Add((int)ECheckType.WEB, "WEB");
-                maps.Add(RequestValueId.ECheckType, enumTextValues3);
+                EnumTextValues eCheckType = new EnumTextValues();
+                eCheckType.Add((int)ECheckType.CCD, "CCD");
+                eCheckType.Add((int)ECheckType.PPD, "PPD");
+                eCheckType.Add((int)ECheckType.WEB, "WEB");
+                maps.Add(RequestValueId.ECheckType, eCheckType);
 
-                EnumTextValues enumTextValues4 = new EnumTextValues();
-                enumTextValues4.Add((int)CustomerType.Business, "business");
-                enumTextValues4.Add((int)CustomerType.Individual, "individual");
-                maps.Add(RequestValueId.CustomerType, enumTextValues4);
+                EnumTextValues customerType = new EnumTextValues();
+                customerType.Add((int)CustomerType.Business, "business");
+                customerType.Add((int)CustomerType.Individual, "individual");
+                maps.Add(RequestValueId.CustomerType, customerType);
                 textMaps = maps;
             }
         }
@@ -117,52 +117,52 @@ namespace BraneLia.BillIt.AuthorizeNet
 
             // MerchantId and SubscriptionName share the element name "name". They stay distinct
             // because they are written under different parents.
-            schema.Add(RequestValueId.MerchantId, new RequestValueDescriptor(RequestValueId.MerchantId, "name"));
-            schema.Add(RequestValueId.TransactionKey, new RequestValueDescriptor(RequestValueId.TransactionKey, "transactionKey"));
-            schema.Add(RequestValueId.SubscriptionReferenceId, new RequestValueDescriptor(RequestValueId.SubscriptionReferenceId, "refId"));
-            schema.Add(RequestValueId.SubscriptionName, new RequestValueDescriptor(RequestValueId.SubscriptionName, "name"));
-            schema.Add(RequestValueId.SubscriptionIntervalLength, new RequestValueDescriptor(RequestValueId.SubscriptionIntervalLength, "length", RequestValueDataType.IntValue));
-            schema.Add(RequestValueId.SubscriptionIntervalUnit, new RequestValueDescriptor(RequestValueId.SubscriptionIntervalUnit, "unit", RequestValueDataType.EnumValue));
-            schema.Add(RequestValueId.SubscriptionStartDate, new RequestValueDescriptor(RequestValueId.SubscriptionStartDate, "startDate", RequestValueDataType.YearMonthDay));
-            schema.Add(RequestValueId.SubscriptionTotalOccurrences, new RequestValueDescriptor(RequestValueId.SubscriptionTotalOccurrences, "totalOccurrences", RequestValueDataType.IntValue));
-            schema.Add(RequestValueId.SubscriptionTrialOccurrences, new RequestValueDescriptor(RequestValueId.SubscriptionTrialOccurrences, "trialOccurrences", RequestValueDataType.IntValue));
-            schema.Add(RequestValueId.Amount, new RequestValueDescriptor(RequestValueId.Amount, "amount", RequestValueDataType.MoneyValue));
-            schema.Add(RequestValueId.SubscriptionTrialAmount, new RequestValueDescriptor(RequestValueId.SubscriptionTrialAmount, "trialAmount", RequestValueDataType.MoneyValue));
-            schema.Add(RequestValueId.CreditCardNumber, new RequestValueDescriptor(RequestValueId.CreditCardNumber, "cardNumber"));
-            schema.Add(RequestValueId.CreditCardExpiration, new RequestValueDescriptor(RequestValueId.CreditCardExpiration, "expirationDate", RequestValueDataType.YearMonth));
-            schema.Add(RequestValueId.BankAccountType, new RequestValueDescriptor(RequestValueId.BankAccountType, "accountType", RequestValueDataType.EnumValue));
-            schema.Add(RequestValueId.BankRoutingNumber, new RequestValueDescriptor(RequestValueId.BankRoutingNumber, "routingNumber"));
-            schema.Add(RequestValueId.BankAccountNumber, new RequestValueDescriptor(RequestValueId.BankAccountNumber, "accountNumber"));
-            schema.Add(RequestValueId.BankNameOnAccount, new RequestValueDescriptor(RequestValueId.BankNameOnAccount, "nameOnAccount"));
-            schema.Add(RequestValueId.BankName, new RequestValueDescriptor(RequestValueId.BankName, "bankName"));
-            schema.Add(RequestValueId.ECheckType, new RequestValueDescriptor(RequestValueId.ECheckType, "echeckType", RequestValueDataType.EnumValue));
-            schema.Add(RequestValueId.OrderInvoiceNumber, new RequestValueDescriptor(RequestValueId.OrderInvoiceNumber, "invoiceNumber"));
-            schema.Add(RequestValueId.OrderDescription, new RequestValueDescriptor(RequestValueId.OrderDescription, "description"));
-            schema.Add(RequestValueId.CustomerType, new RequestValueDescriptor(RequestValueId.CustomerType, "type", RequestValueDataType.EnumValue));
-            schema.Add(RequestValueId.CustomerId, new RequestValueDescriptor(RequestValueId.CustomerId, "id"));
-            schema.Add(RequestValueId.CustomerEmail, new RequestValueDescriptor(RequestValueId.CustomerEmail, "email"));
-            schema.Add(RequestValueId.CustomerPhoneNumber, new RequestValueDescriptor(RequestValueId.CustomerPhoneNumber, "phoneNumber"));
-            schema.Add(RequestValueId.CustomerFaxNumber, new RequestValueDescriptor(RequestValueId.CustomerFaxNumber, "faxNumber"));
-            schema.Add(RequestValueId.CustomerDriversLicenseNumber, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseNumber, "number"));
-            schema.Add(RequestValueId.CustomerDriversLicenseState, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseState, "state"));
-            schema.Add(RequestValueId.CustomerDriversLicenseDateOfBirth, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseDateOfBirth, "dateOfBirth", RequestValueDataType.YearMonthDay));
-            schema.Add(RequestValueId.CustomerTaxId, new RequestValueDescriptor(RequestValueId.CustomerTaxId, "taxId"));
-            schema.Add(RequestValueId.BillToFirstName, new RequestValueDescriptor(RequestValueId.BillToFirstName, "firstName"));
-            schema.Add(RequestValueId.BillToLastName, new RequestValueDescriptor(RequestValueId.BillToLastName, "lastName"));
-            schema.Add(RequestValueId.BillToCompany, new RequestValueDescriptor(RequestValueId.BillToCompany, "company"));
-            schema.Add(RequestValueId.BillToAddress, new RequestValueDescriptor(RequestValueId.BillToAddress, "address"));
-            schema.Add(RequestValueId.BillToCity, new RequestValueDescriptor(RequestValueId.BillToCity, "city"));
-            schema.Add(RequestValueId.BillToState, new RequestValueDescriptor(RequestValueId.BillToState, "state"));
-            schema.Add(RequestValueId.BillToZip, new RequestValueDescriptor(RequestValueId.BillToZip, "zip"));
-            schema.Add(RequestValueId.BillToCountry, new RequestValueDescriptor(RequestValueId.BillToCountry, "country"));
-            schema.Add(RequestValueId.ShipToFirstName, new RequestValueDescriptor(RequestValueId.ShipToFirstName, "firstName"));
-            schema.Add(RequestValueId.ShipToLastName, new RequestValueDescriptor(RequestValueId.ShipToLastName, "lastName"));
-            schema.Add(RequestValueId.ShipToCompany, new RequestValueDescriptor(RequestValueId.ShipToCompany, "company"));
-            schema.Add(RequestValueId.ShipToAddress, new RequestValueDescriptor(RequestValueId.ShipToAddress, "address"));
-            schema.Add(RequestValueId.ShipToCity, new RequestValueDescriptor(RequestValueId.ShipToCity, "city"));
-            schema.Add(RequestValueId.ShipToState, new RequestValueDescriptor(RequestValueId.ShipToState, "state"));
-            schema.Add(RequestValueId.ShipToZip, new RequestValueDescriptor(RequestValueId.ShipToZip, "zip"));
-            schema.Add(RequestValueId.ShipToCountry, new RequestValueDescriptor(RequestValueId.ShipToCountry, "country"));
+            schema.Add(RequestValueId.MerchantId, new RequestValueDescriptor(RequestValueId.MerchantId, ArbXmlConstants.name));
+            schema.Add(RequestValueId.TransactionKey, new RequestValueDescriptor(RequestValueId.TransactionKey, ArbXmlConstants.transactionKey));
+            schema.Add(RequestValueId.SubscriptionReferenceId, new RequestValueDescriptor(RequestValueId.SubscriptionReferenceId, ArbXmlConstants.refId));
+            schema.Add(RequestValueId.SubscriptionName, new RequestValueDescriptor(RequestValueId.SubscriptionName, ArbXmlConstants.name));
+            schema.Add(RequestValueId.SubscriptionIntervalLength, new RequestValueDescriptor(RequestValueId.SubscriptionIntervalLength, ArbXmlConstants.length, RequestValueDataType.IntValue));
+            schema.Add(RequestValueId.SubscriptionIntervalUnit, new RequestValueDescriptor(RequestValueId.SubscriptionIntervalUnit, ArbXmlConstants.unit, RequestValueDataType.EnumValue));
+            schema.Add(RequestValueId.SubscriptionStartDate, new RequestValueDescriptor(RequestValueId.SubscriptionStartDate, ArbXmlConstants.startDate, RequestValueDataType.YearMonthDay));
+            schema.Add(RequestValueId.SubscriptionTotalOccurrences, new RequestValueDescriptor(RequestValueId.SubscriptionTotalOccurrences, ArbXmlConstants.totalOccurrences, RequestValueDataType.IntValue));
+            schema.Add(RequestValueId.SubscriptionTrialOccurrences, new RequestValueDescriptor(RequestValueId.SubscriptionTrialOccurrences, ArbXmlConstants.trialOccurrences, RequestValueDataType.IntValue));
+            schema.Add(RequestValueId.Amount, new RequestValueDescriptor(RequestValueId.Amount, ArbXmlConstants.amount, RequestValueDataType.MoneyValue));
+            schema.Add(RequestValueId.SubscriptionTrialAmount, new RequestValueDescriptor(RequestValueId.SubscriptionTrialAmount, ArbXmlConstants.trialAmount, RequestValueDataType.MoneyValue));
+            schema.Add(RequestValueId.CreditCardNumber, new RequestValueDescriptor(RequestValueId.CreditCardNumber, ArbXmlConstants.cardNumber));
+            schema.Add(RequestValueId.CreditCardExpiration, new RequestValueDescriptor(RequestValueId.CreditCardExpiration, ArbXmlConstants.expirationDate, RequestValueDataType.YearMonth));
+            schema.Add(RequestValueId.BankAccountType, new RequestValueDescriptor(RequestValueId.BankAccountType, ArbXmlConstants.accountType, RequestValueDataType.EnumValue));
+            schema.Add(RequestValueId.BankRoutingNumber, new RequestValueDescriptor(RequestValueId.BankRoutingNumber, ArbXmlConstants.routingNumber));
+            schema.Add(RequestValueId.BankAccountNumber, new RequestValueDescriptor(RequestValueId.BankAccountNumber, ArbXmlConstants.accountNumber));
+            schema.Add(RequestValueId.BankNameOnAccount, new RequestValueDescriptor(RequestValueId.BankNameOnAccount, ArbXmlConstants.nameOnAccount));
+            schema.Add(RequestValueId.BankName, new RequestValueDescriptor(RequestValueId.BankName, ArbXmlConstants.bankName));
+            schema.Add(RequestValueId.ECheckType, new RequestValueDescriptor(RequestValueId.ECheckType, ArbXmlConstants.echeckType, RequestValueDataType.EnumValue));
+            schema.Add(RequestValueId.OrderInvoiceNumber, new RequestValueDescriptor(RequestValueId.OrderInvoiceNumber, ArbXmlConstants.invoiceNumber));
+            schema.Add(RequestValueId.OrderDescription, new RequestValueDescriptor(RequestValueId.OrderDescription, ArbXmlConstants.description));
+            schema.Add(RequestValueId.CustomerType, new RequestValueDescriptor(RequestValueId.CustomerType, ArbXmlConstants.type, RequestValueDataType.EnumValue));
+            schema.Add(RequestValueId.CustomerId, new RequestValueDescriptor(RequestValueId.CustomerId, ArbXmlConstants.id));
+            schema.Add(RequestValueId.CustomerEmail, new RequestValueDescriptor(RequestValueId.CustomerEmail, ArbXmlConstants.email));
+            schema.Add(RequestValueId.CustomerPhoneNumber, new RequestValueDescriptor(RequestValueId.CustomerPhoneNumber, ArbXmlConstants.phoneNumber));
+            schema.Add(RequestValueId.CustomerFaxNumber, new RequestValueDescriptor(RequestValueId.CustomerFaxNumber, ArbXmlConstants.faxNumber));
+            schema.Add(RequestValueId.CustomerDriversLicenseNumber, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseNumber, ArbXmlConstants.number));
+            schema.Add(RequestValueId.CustomerDriversLicenseState, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseState, ArbXmlConstants.state));
+            schema.Add(RequestValueId.CustomerDriversLicenseDateOfBirth, new RequestValueDescriptor(RequestValueId.CustomerDriversLicenseDateOfBirth, ArbXmlConstants.dateOfBirth, RequestValueDataType.YearMonthDay));
+            schema.Add(RequestValueId.CustomerTaxId, new RequestValueDescriptor(RequestValueId.CustomerTaxId, ArbXmlConstants.taxId));
+            schema.Add(RequestValueId.BillToFirstName, new RequestValueDescriptor(RequestValueId.BillToFirstName, ArbXmlConstants.firstName));
+            schema.Add(RequestValueId.BillToLastName, new RequestValueDescriptor(RequestValueId.BillToLastName, ArbXmlConstants.lastName));
+            schema.Add(RequestValueId.BillToCompany, new RequestValueDescriptor(RequestValueId.BillToCompany, ArbXmlConstants.company));
+            schema.Add(RequestValueId.BillToAddress, new RequestValueDescriptor(RequestValueId.BillToAddress, ArbXmlConstants.address));
+            schema.Add(RequestValueId.BillToCity, new RequestValueDescriptor(RequestValueId.BillToCity, ArbXmlConstants.city));
+            schema.Add(RequestValueId.BillToState, new RequestValueDescriptor(RequestValueId.BillToState, ArbXmlConstants.state));
+            schema.Add(RequestValueId.BillToZip, new RequestValueDescriptor(RequestValueId.BillToZip, ArbXmlConstants.zip));
+            schema.Add(RequestValueId.BillToCountry, new RequestValueDescriptor(RequestValueId.BillToCountry, ArbXmlConstants.country));
+            schema.Add(RequestValueId.ShipToFirstName, new RequestValueDescriptor(RequestValueId.ShipToFirstName, ArbXmlConstants.firstName));
+            schema.Add(RequestValueId.ShipToLastName, new RequestValueDescriptor(RequestValueId.ShipToLastName, ArbXmlConstants.lastName));
+            schema.Add(RequestValueId.ShipToCompany, new RequestValueDescriptor(RequestValueId.ShipToCompany, ArbXmlConstants.company));
+            schema.Add(RequestValueId.ShipToAddress, new RequestValueDescriptor(RequestValueId.ShipToAddress, ArbXmlConstants.address));
+            schema.Add(RequestValueId.ShipToCity, new RequestValueDescriptor(RequestValueId.ShipToCity, ArbXmlConstants.city));
+            schema.Add(RequestValueId.ShipToState, new RequestValueDescriptor(RequestValueId.ShipToState, ArbXmlConstants.state));
+            schema.Add(RequestValueId.ShipToZip, new RequestValueDescriptor(RequestValueId.ShipToZip, ArbXmlConstants.zip));
+            schema.Add(RequestValueId.ShipToCountry, new RequestValueDescriptor(RequestValueId.ShipToCountry, ArbXmlConstants.country));
 
             return schema;
         }
@@ -195,7 +195,7 @@ namespace BraneLia.BillIt.AuthorizeNet
             // up true if any part was written.
             bool treeWasAdded = false;
 
-            XmlNode node = xmlHelper.XmlDocument.CreateElement("subscription");
+            XmlNode node = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.subscription);
 
             // The child order here sets the order of the elements in the XML that is sent. Keep it
             // when adding or moving values.
@@ -223,28 +223,28 @@ namespace BraneLia.BillIt.AuthorizeNet
         {
             bool mainTreeWasAdded = false;
 
-            bool tempTreeWasAdded = false;
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("paymentSchedule");
-            XmlNode tempNode2 = xmlHelper.XmlDocument.CreateElement("interval");
+            bool intervalWasAdded = false;
+            XmlNode scheduleNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.paymentSchedule);
+            XmlNode intervalNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.interval);
 
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.SubscriptionIntervalLength, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.SubscriptionIntervalUnit, ref tempTreeWasAdded);
+            xmlHelper.AppendValueElement(intervalNode, RequestValueId.SubscriptionIntervalLength, ref intervalWasAdded);
+            xmlHelper.AppendValueElement(intervalNode, RequestValueId.SubscriptionIntervalUnit, ref intervalWasAdded);
 
             // Interval is appended ahead of startDate and the occurrence counts, which keeps its
             // place as the first child.
-            if (tempTreeWasAdded == true)
+            if (intervalWasAdded == true)
             {
-                tempNode1.AppendChild(tempNode2);
+                scheduleNode.AppendChild(intervalNode);
                 mainTreeWasAdded = true;
             }
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.SubscriptionStartDate, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.SubscriptionTotalOccurrences, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.SubscriptionTrialOccurrences, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(scheduleNode, RequestValueId.SubscriptionStartDate, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(scheduleNode, RequestValueId.SubscriptionTotalOccurrences, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(scheduleNode, RequestValueId.SubscriptionTrialOccurrences, ref mainTreeWasAdded);
 
             if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(scheduleNode);
                 treeWasAdded = true;
             }
         }
@@ -257,41 +257,41 @@ namespace BraneLia.BillIt.AuthorizeNet
         {
             bool mainTreeWasAdded = false;
 
-            bool tempTreeWasAdded = false;
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("payment");
-            XmlNode tempNode2 = xmlHelper.XmlDocument.CreateElement("creditCard");
+            bool methodWasAdded = false;
+            XmlNode paymentNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.payment);
+            XmlNode methodNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.creditCard);
 
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.CreditCardNumber, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.CreditCardExpiration, ref tempTreeWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.CreditCardNumber, ref methodWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.CreditCardExpiration, ref methodWasAdded);
 
-            if (tempTreeWasAdded == true)
+            if (methodWasAdded == true)
             {
-                tempNode1.AppendChild(tempNode2);
+                paymentNode.AppendChild(methodNode);
                 mainTreeWasAdded = true;
             }
 
             // The flag is reset and a new element is made, so that the card result does not make
             // an empty bankAccount get added.
-            tempTreeWasAdded = false;
-            tempNode2 = xmlHelper.XmlDocument.CreateElement("bankAccount");
+            methodWasAdded = false;
+            methodNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.bankAccount);
 
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.BankAccountType, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.BankRoutingNumber, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.BankAccountNumber, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.BankNameOnAccount, ref tempTreeWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.BankAccountType, ref methodWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.BankRoutingNumber, ref methodWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.BankAccountNumber, ref methodWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.BankNameOnAccount, ref methodWasAdded);
             // Both echeckType and bankName are written after nameOnAccount, in this fixed order.
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.ECheckType, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.BankName, ref tempTreeWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.ECheckType, ref methodWasAdded);
+            xmlHelper.AppendValueElement(methodNode, RequestValueId.BankName, ref methodWasAdded);
 
-            if (tempTreeWasAdded == true)
+            if (methodWasAdded == true)
             {
-                tempNode1.AppendChild(tempNode2);
+                paymentNode.AppendChild(methodNode);
                 mainTreeWasAdded = true;
             }
 
             if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(paymentNode);
                 treeWasAdded = true;
             }
         }
@@ -300,14 +300,14 @@ namespace BraneLia.BillIt.AuthorizeNet
         {
             bool mainTreeWasAdded = false;
 
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("order");
+            XmlNode orderNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.order);
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.OrderInvoiceNumber, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.OrderDescription, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(orderNode, RequestValueId.OrderInvoiceNumber, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(orderNode, RequestValueId.OrderDescription, ref mainTreeWasAdded);
 
             if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(orderNode);
                 treeWasAdded = true;
             }
         }
@@ -318,36 +318,36 @@ namespace BraneLia.BillIt.AuthorizeNet
         /// </summary>
         protected void EmitSubscriptionCustomer(XmlNode nodeParent, ref bool treeWasAdded)
         {
-            bool tempTreeWasAdded = false;
-            bool firstTreeWasAdded = false;
+            bool licenseWasAdded = false;
+            bool mainTreeWasAdded = false;
 
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("customer");
+            XmlNode customerNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.customer);
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerType, ref firstTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerId, ref firstTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerEmail, ref firstTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerPhoneNumber, ref firstTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerFaxNumber, ref firstTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerType, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerId, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerEmail, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerPhoneNumber, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerFaxNumber, ref mainTreeWasAdded);
 
-            XmlNode tempNode2 = xmlHelper.XmlDocument.CreateElement("driversLicense");
+            XmlNode licenseNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.driversLicense);
 
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.CustomerDriversLicenseNumber, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.CustomerDriversLicenseState, ref tempTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode2, RequestValueId.CustomerDriversLicenseDateOfBirth, ref tempTreeWasAdded);
+            xmlHelper.AppendValueElement(licenseNode, RequestValueId.CustomerDriversLicenseNumber, ref licenseWasAdded);
+            xmlHelper.AppendValueElement(licenseNode, RequestValueId.CustomerDriversLicenseState, ref licenseWasAdded);
+            xmlHelper.AppendValueElement(licenseNode, RequestValueId.CustomerDriversLicenseDateOfBirth, ref licenseWasAdded);
 
             // The license element is attached only when number, state or date of birth is set. The
             // call then marks customer as having content.
-            if (tempTreeWasAdded == true)
+            if (licenseWasAdded == true)
             {
-                tempNode1.AppendChild(tempNode2);
-                firstTreeWasAdded = true;
+                customerNode.AppendChild(licenseNode);
+                mainTreeWasAdded = true;
             }
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.CustomerTaxId, ref firstTreeWasAdded);
+            xmlHelper.AppendValueElement(customerNode, RequestValueId.CustomerTaxId, ref mainTreeWasAdded);
 
-            if (firstTreeWasAdded == true)
+            if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(customerNode);
                 treeWasAdded = true;
             }
         }
@@ -359,20 +359,20 @@ namespace BraneLia.BillIt.AuthorizeNet
         {
             bool mainTreeWasAdded = false;
 
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("billTo");
+            XmlNode billToNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.billTo);
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToFirstName, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToLastName, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToCompany, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToAddress, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToCity, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToState, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToZip, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.BillToCountry, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToFirstName, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToLastName, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToCompany, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToAddress, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToCity, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToState, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToZip, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(billToNode, RequestValueId.BillToCountry, ref mainTreeWasAdded);
 
             if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(billToNode);
                 treeWasAdded = true;
             }
         }
@@ -381,20 +381,20 @@ namespace BraneLia.BillIt.AuthorizeNet
         {
             bool mainTreeWasAdded = false;
 
-            XmlNode tempNode1 = xmlHelper.XmlDocument.CreateElement("shipTo");
+            XmlNode shipToNode = xmlHelper.XmlDocument.CreateElement(ArbXmlConstants.shipTo);
 
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToFirstName, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToLastName, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToCompany, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToAddress, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToCity, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToState, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToZip, ref mainTreeWasAdded);
-            xmlHelper.AppendValueElement(tempNode1, RequestValueId.ShipToCountry, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToFirstName, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToLastName, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToCompany, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToAddress, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToCity, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToState, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToZip, ref mainTreeWasAdded);
+            xmlHelper.AppendValueElement(shipToNode, RequestValueId.ShipToCountry, ref mainTreeWasAdded);
 
             if (mainTreeWasAdded == true)
             {
-                nodeParent.AppendChild(tempNode1);
+                nodeParent.AppendChild(shipToNode);
                 treeWasAdded = true;
             }
         }

@@ -12,7 +12,7 @@ namespace BraneLia.BillIt.AuthorizeNet
     {
         private ArbSubscriptionRequestHelper helper = null;
 
-        internal ArbUpdateSubscriptionRequest() : base("ARBUpdateSubscriptionRequest")
+        internal ArbUpdateSubscriptionRequest() : base(ArbRootElementConstants.ARBUpdateSubscriptionRequest)
         {
             helper = new ArbSubscriptionRequestHelper();
         }
@@ -31,7 +31,7 @@ namespace BraneLia.BillIt.AuthorizeNet
                 Schema = ArbSubscriptionRequestHelper.CreateSubscriptionSchema();
                 // Only the update request knows subscriptionId, so it is not part of the shared
                 // schema.
-                Schema.Add(RequestValueId.SubscriptionId, new RequestValueDescriptor(RequestValueId.SubscriptionId, "subscriptionId"));
+                Schema.Add(RequestValueId.SubscriptionId, new RequestValueDescriptor(RequestValueId.SubscriptionId, ArbXmlConstants.subscriptionId));
             }
 
             Values = new RequestValues(Schema);
