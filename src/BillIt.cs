@@ -265,9 +265,7 @@ namespace BraneLia.BillIt
 		[System.Runtime.InteropServices.ComVisible(false)]
 		public Response SubmitCreditCardPayment(decimal amount, string creditCardNumber, DateTime creditCardExpiration, string creditCardCCV)
 		{
-			// The expiration goes by ref only because the helper's signature asks for it; it is a
-			// local copy, so the caller's value is unchanged.
-			return SubmitCreditCardRequest(PaymentRequestType.AuthorizeAndCapture, amount, creditCardNumber, ref creditCardExpiration, creditCardCCV);
+			return SubmitCreditCardRequest(PaymentRequestType.AuthorizeAndCapture, amount, creditCardNumber, creditCardExpiration, creditCardCCV);
 		}
 
 		[System.Runtime.InteropServices.ComVisible(false)]
@@ -286,7 +284,7 @@ namespace BraneLia.BillIt
 		[System.Runtime.InteropServices.ComVisible(false)]
 		public Response AuthorizeCreditCardPayment(decimal amount, string creditCardNumber, DateTime creditCardExpiration, string creditCardCCV)
 		{
-			return SubmitCreditCardRequest(PaymentRequestType.AuthorizeOnly, amount, creditCardNumber, ref creditCardExpiration, creditCardCCV);
+			return SubmitCreditCardRequest(PaymentRequestType.AuthorizeOnly, amount, creditCardNumber, creditCardExpiration, creditCardCCV);
 		}
 
 		[System.Runtime.InteropServices.ComVisible(false)]
@@ -771,7 +769,7 @@ namespace BraneLia.BillIt
 				defaults.CopyTo(subscriptionDefaults);
 		}
 
-		private Response SubmitCreditCardRequest(PaymentRequestType requestType, decimal amount, string creditCardNumber, ref DateTime creditCardExpiration, string creditCardCCV)
+		private Response SubmitCreditCardRequest(PaymentRequestType requestType, decimal amount, string creditCardNumber, DateTime creditCardExpiration, string creditCardCCV)
 		{
 			Payment creditCardPayment = this.CreatePayment();
 			creditCardPayment.RequestType = requestType;

@@ -260,9 +260,8 @@ namespace BraneLia.BillIt
         {
             get
             {
-                // This decimal has a zero mantissa and a scale of 1, so an unset Amount reads as
-                // 0.0.
-                return (decimal) helper.GetValue(RequestValueId.Amount, new decimal(0, 0, 0, false, 1));
+                // An unset Amount reads as 0.0.
+                return (decimal) helper.GetValue(RequestValueId.Amount, 0.0m);
             }
             set
             {
@@ -816,7 +815,7 @@ namespace BraneLia.BillIt
             {
                 // Swiped track 1 data is stored without its '%' start sentinel and its '?' end
                 // sentinel; the getter returns the stripped form.
-                helper.SetValue(RequestValueId.Track1, RemoveTrackDataSentinals(value, '%', '?'));
+                helper.SetValue(RequestValueId.Track1, RemoveTrackDataSentinels(value, '%', '?'));
             }
         }
 
@@ -830,7 +829,7 @@ namespace BraneLia.BillIt
             set
             {
                 // Track 2 uses ';' as its start sentinel and '?' as its end sentinel.
-                helper.SetValue(RequestValueId.Track2, RemoveTrackDataSentinals(value, ';', '?'));
+                helper.SetValue(RequestValueId.Track2, RemoveTrackDataSentinels(value, ';', '?'));
             }
         }
 
@@ -866,7 +865,7 @@ namespace BraneLia.BillIt
         [ComVisible(false)]
         public decimal CalculateTotalAmount(bool includeOrderLineItems, bool includeTax, bool includeFreight, bool includeDuty)
         {
-            decimal retval  =   new decimal(0, 0, 0, false, 1);
+            decimal retval  =   0.0m;
 
             if (includeOrderLineItems)
             {
@@ -1025,7 +1024,7 @@ namespace BraneLia.BillIt
         {
             get
             {
-                return (((object) null) == GatewayUrl) ? String.Empty : GatewayUrl.ToString();
+                return (null == GatewayUrl) ? String.Empty : GatewayUrl.ToString();
             }
             set
             {
@@ -1785,7 +1784,7 @@ namespace BraneLia.BillIt
         /// result is again "B123". Input with no sentinels comes back whole, and an empty value
         /// comes back empty. Expects a non-null value.
         /// </summary>
-        private static string RemoveTrackDataSentinals(string value, char startSentinal, char endSentinal)
+        private static string RemoveTrackDataSentinels(string value, char startSentinel, char endSentinel)
         {
             if (value.Length == 0)
             {
@@ -1793,14 +1792,14 @@ namespace BraneLia.BillIt
             }
 
             char    [] data     = value.ToCharArray();
-            int     start       = data[0] == startSentinal ? 1 : 0;
+            int     start       = data[0] == startSentinel ? 1 : 0;
             int     end         = value.Length - 1;
 
-            if (data[end] == endSentinal)
+            if (data[end] == endSentinel)
             {
                 end--;
             }
-            else if (end > 0 && data[end - 1] == endSentinal)
+            else if (end > 0 && data[end - 1] == endSentinel)
             {
                 end -= 2;
             }

@@ -79,10 +79,10 @@ namespace BraneLia.BillIt
 			testMode = this.parent.TestMode;
 
 			// initialize cached values...
-			helper.Values[RequestValueId.MerchantId] = ((IBillIt)this.parent).MerchantId;
+			helper.Values[RequestValueId.MerchantId] = this.parent.MerchantId;
 			// Credentials are written straight into Values at construction. Clear saves and
 			// restores these two entries so that clearing never loses them.
-			helper.Values[RequestValueId.TransactionKey] = ((IBillIt)this.parent).TransactionKey;
+			helper.Values[RequestValueId.TransactionKey] = this.parent.TransactionKey;
 			
 			// Both addresses share the request constraints and write under separate value ids.
 			// This keeps bill-to and ship-to fields apart in the same request.
@@ -255,7 +255,7 @@ namespace BraneLia.BillIt
 			{
 				// Each getter returns its given default when the helper has no value. For example,
 				// IntervalLength reads 1 and TotalOccurrences reads 12 until they are set.
-				return (SubscriptionIntervalUnit)helper.GetValue(RequestValueId.SubscriptionIntervalUnit, 0);
+				return (SubscriptionIntervalUnit)helper.GetValue(RequestValueId.SubscriptionIntervalUnit, SubscriptionIntervalUnit.Unknown);
 			}
 			set
 			{
@@ -374,7 +374,7 @@ namespace BraneLia.BillIt
 		{
 			get
 			{
-				return (BankAccountType)helper.GetValue(RequestValueId.BankAccountType, 0);
+				return (BankAccountType)helper.GetValue(RequestValueId.BankAccountType, BankAccountType.Unknown);
 			}
 			set
 			{
@@ -439,7 +439,7 @@ namespace BraneLia.BillIt
 		{
 			get
 			{
-				return (ECheckType)helper.GetValue(RequestValueId.ECheckType, 0);
+				return (ECheckType)helper.GetValue(RequestValueId.ECheckType, ECheckType.Unknown);
 			}
 			set
 			{
@@ -478,7 +478,7 @@ namespace BraneLia.BillIt
 		{
 			get
 			{
-				return (CustomerType)helper.GetValue(RequestValueId.CustomerType, 0);
+				return (CustomerType)helper.GetValue(RequestValueId.CustomerType, CustomerType.Unknown);
 			}
 			set
 			{

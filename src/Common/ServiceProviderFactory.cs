@@ -12,8 +12,7 @@ namespace BraneLia.BillIt.Common
         {
             IBillingService result = null;
 
-            ServiceProvider serviceProvider = provider;
-            if (serviceProvider == ServiceProvider.AuthorizeNet)
+            if (provider == ServiceProvider.AuthorizeNet)
             {
                 result = new AuthorizeNetBillingService();
             }
